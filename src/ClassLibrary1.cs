@@ -43,7 +43,7 @@ namespace SetupClassLibrary
                 {
                     // The value name is the full exe path, built from installPath, so it must
                     // match the install location exactly or nothing is removed.
-                    netscapeKeys.DeleteValue(installPath + @"\TucowsDownloader.App.exe", false);
+                    netscapeKeys.DeleteValue(installPath + @"\NorriTra.App.exe", false);
                 }
             }
             catch { }
