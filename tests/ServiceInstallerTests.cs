@@ -48,6 +48,7 @@ public class ServiceInstallerTests : IDisposable
     [Fact]
     public void UninstallRemovesWhatInstallWrote()
     {
+        // With nothing installed, uninstall's catches let it return without an exception.
         new Host(folder).RunBeforeUninstall();
         new Host(folder).RunAfterInstall();
         File.WriteAllText(Path.Combine(folder, "NorriTra.IEPlugin.dll"), "");
