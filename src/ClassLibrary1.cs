@@ -68,9 +68,9 @@ namespace SetupClassLibrary
 
                 String ieDllLocation = installPath + "\\NorriTra.IEPlugin.dll";
 
-                // Starts regasm without waiting, so uninstall can continue and delete files while
-                // regasm is still running.
-                Process.Start(dotnetFolder, " /u " + "\"" + ieDllLocation + "\"");
+                // Waits for regasm, so the add-on is unregistered before uninstall deletes its files.
+                using (Process regasm = Process.Start(dotnetFolder, " /u " + "\"" + ieDllLocation + "\""))
+                    regasm.WaitForExit();
 
             }
             base.OnBeforeUninstall(savedState);
@@ -102,7 +102,7 @@ namespace SetupClassLibrary
 
             // Registers the add-on for COM; it is not awaited and its exit code is ignored, so a
             // failed registration does not fail the install.
-            Process.Start(dotnetFolder, " " + "\"" + ieDllLocation + "\"");
+            Process.Start(dotnetFolder, " " + "\"" + ieDllLocation + "\"").Dispose();
 
 
             base.OnAfterInstall(savedState);
@@ -123,7 +123,10 @@ namespace SetupClassLibrary
             reg = reg.OpenSubKey(key);
 
             if (reg != null)
+            {
+                reg.Close();
                 return true;
+            }
             return false;
         }
 
@@ -148,6 +151,7 @@ namespace SetupClassLibrary
             // overwrites values instead of failing.
             reg = reg.CreateSubKey(key);
             reg.SetValue(name, value);
+            reg.Close();
             return true;
         }
 
@@ -159,7 +163,8 @@ namespace SetupClassLibrary
                 reg = reg.OpenSubKey(key);
                 // A missing key or value makes GetValue or OpenSubKey return null, which lands in
                 // the catch.
-                return reg.GetValue(name).ToString();
+                using (reg)
+                    return reg.GetValue(name).ToString();
             }
             catch
             {
