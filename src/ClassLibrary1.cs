@@ -64,12 +64,12 @@ namespace SetupClassLibrary
             //IE plugin 
             if (File.Exists(installPath + "\\NorriTra.IEPlugin.dll"))
             {
-                String dotnetFolder = RuntimeEnvironment.GetRuntimeDirectory() + "regasm.exe";
+                String regasmPath = RuntimeEnvironment.GetRuntimeDirectory() + "regasm.exe";
 
                 String ieDllLocation = installPath + "\\NorriTra.IEPlugin.dll";
 
                 // Waits for regasm, so the add-on is unregistered before uninstall deletes its files.
-                using (Process regasm = Process.Start(dotnetFolder, " /u " + "\"" + ieDllLocation + "\""))
+                using (Process regasm = Process.Start(regasmPath, " /u " + "\"" + ieDllLocation + "\""))
                     regasm.WaitForExit();
 
             }
@@ -96,13 +96,13 @@ namespace SetupClassLibrary
 
 
             //Register IE Plugin
-            String dotnetFolder = RuntimeEnvironment.GetRuntimeDirectory() + "regasm.exe";
+            String regasmPath = RuntimeEnvironment.GetRuntimeDirectory() + "regasm.exe";
 
             String ieDllLocation = location + "\\NorriTra.IEPlugin.dll";
 
             // Registers the add-on for COM; it is not awaited and its exit code is ignored, so a
             // failed registration does not fail the install.
-            Process.Start(dotnetFolder, " " + "\"" + ieDllLocation + "\"").Dispose();
+            Process.Start(regasmPath, " " + "\"" + ieDllLocation + "\"").Dispose();
 
 
             base.OnAfterInstall(savedState);
