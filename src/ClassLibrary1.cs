@@ -119,8 +119,7 @@ namespace SetupClassLibrary
     {
         public bool openkey(Microsoft.Win32.RegistryKey registryKey, String key)
         {
-            RegistryKey reg = registryKey;
-            reg = reg.OpenSubKey(key);
+            RegistryKey reg = registryKey.OpenSubKey(key);
 
             if (reg != null)
             {
@@ -146,10 +145,9 @@ namespace SetupClassLibrary
 
         public bool writeSubKeyValue(Microsoft.Win32.RegistryKey registryKey, String key, String name, String value)
         {
-            RegistryKey reg = registryKey;
             // CreateSubKey opens the key if it already exists, so running the install again
             // overwrites values instead of failing.
-            reg = reg.CreateSubKey(key);
+            RegistryKey reg = registryKey.CreateSubKey(key);
             reg.SetValue(name, value);
             reg.Close();
             return true;
@@ -159,8 +157,7 @@ namespace SetupClassLibrary
         {
             try
             {
-                RegistryKey reg = registryKey;
-                reg = reg.OpenSubKey(key);
+                RegistryKey reg = registryKey.OpenSubKey(key);
                 // A missing key or value makes GetValue or OpenSubKey return null, which lands in
                 // the catch.
                 using (reg)
