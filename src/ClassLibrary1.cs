@@ -157,10 +157,9 @@ namespace SetupClassLibrary
         {
             try
             {
-                RegistryKey reg = registryKey.OpenSubKey(key);
                 // A missing key or value makes GetValue or OpenSubKey return null, which lands in
                 // the catch.
-                using (reg)
+                using (RegistryKey reg = registryKey.OpenSubKey(key))
                     return reg.GetValue(name).ToString();
             }
             catch
